@@ -17,8 +17,8 @@ public class ManagedTests
 	[Fact]
 	public void SplitHonoursQuotesAndKeepsThem()
 	{
-		StringCollection items = StringManip.SplitStringHonouringQuotes("a,\"b,c\",,d", ",");
-		Assert.Equal(new[] { "a", "\"b,c\"", "", "d" }, items.Cast<string>());
+		StringCollection items = StringManip.SplitStringHonouringQuotes("a,\"b,c\",,", ",");
+		Assert.Equal(new[] { "a", "\"b,c\"", "", "" }, items.Cast<string>());
 		Assert.Empty(StringManip.SplitStringHonouringQuotes("", ","));
 	}
 
