@@ -2,6 +2,7 @@
    Module1's calls. messageData is the address of a cursor into the message buffer; each call reads
    or writes one value at the cursor and moves it past that value. A double takes 8 bytes, a single
    4, an int 4, a bool 1, a string a 4-byte length and its characters. Nothing is converted. */
+#include <stdio.h>
 #include <string.h>
 
 static void put(char **cursor, const void *data, size_t size)
@@ -66,24 +67,19 @@ unsigned CIMemorySizeString(const char *Data)
 	return sizeof(int) + (unsigned)strlen(Data);
 }
 
-/* Writes the string at the cursor, NUL-terminated, into Data and returns the end of the text. */
-static char *unpackString(char **messageData, char *Data)
+/* Writes the string at the cursor, NUL-terminated, into Data. */
+void CIUnPackStringWithConverter(char **messageData, char *Data)
 {
 	int length;
 	get(messageData, &length, sizeof(int));
 	get(messageData, Data, length);
 	Data[length] = 0;
-	return Data + length;
-}
-
-void CIUnPackStringWithConverter(char **messageData, char *Data)
-{
-	unpackString(messageData, Data);
 }
 
 /* Writes the items as one comma-separated text, wrapping in quotes each item that holds a comma. */
 void CIUnPackStringArrayWithConverter(char **messageData, char *Data)
 {
+	char item[5000]; /* the size of the buffer that Module1 gives for the whole text */
 	int count;
 	get(messageData, &count, sizeof(int));
 	*Data = 0;
@@ -91,19 +87,7 @@ void CIUnPackStringArrayWithConverter(char **messageData, char *Data)
 	{
 		if (i > 0)
 			*Data++ = ',';
-		char *text = Data + 1;
-		char *end = unpackString(messageData, text);
-		if (memchr(text, ',', end - text))
-		{
-			*Data = '"';
-			end[0] = '"';
-			end[1] = 0;
-			Data = end + 1;
-		}
-		else
-		{
-			memmove(Data, text, end - text + 1);
-			Data = end - 1;
-		}
+		CIUnPackStringWithConverter(messageData, item);
+		Data += sprintf(Data, strchr(item, ',') ? "\"%s\"" : "%s", item);
 	}
 }
