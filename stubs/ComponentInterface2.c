@@ -3,6 +3,7 @@
    or writes one value at the cursor and moves it past that value. A double takes 8 bytes, a single
    4, an int 4, a bool 1, a string a 4-byte length and its characters. Nothing is converted. */
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 static void put(char **cursor, const void *data, size_t size)
@@ -79,15 +80,17 @@ void CIUnPackStringWithConverter(char **messageData, char *Data)
 /* Writes the items as one comma-separated text, wrapping in quotes each item that holds a comma. */
 void CIUnPackStringArrayWithConverter(char **messageData, char *Data)
 {
-	char item[5000]; /* the size of the buffer that Module1 gives for the whole text */
-	int count;
+	int count, length;
 	get(messageData, &count, sizeof(int));
 	*Data = 0;
 	for (int i = 0; i < count; i++)
 	{
+		memcpy(&length, *messageData, sizeof(int)); /* the item's length, ahead of its characters */
+		char *item = malloc(length + 1);
 		if (i > 0)
 			*Data++ = ',';
 		CIUnPackStringWithConverter(messageData, item);
 		Data += sprintf(Data, strchr(item, ',') ? "\"%s\"" : "%s", item);
+		free(item);
 	}
 }

@@ -76,6 +76,8 @@ public unsafe class MessageTests
 		string[] values = { "paddock", "a,b", "", "soil water" };
 		Assert.Equal(values, RoundTrip(values));
 		Assert.Empty(RoundTrip(new string[0]));
+		string[] longItem = { new string('x', 6000) };
+		Assert.Equal(longItem, RoundTrip(longItem));
 	}
 
 	static string[] RoundTrip(string[] values)
