@@ -96,32 +96,27 @@ internal static class Module1
 	/// </summary>
 	internal static string DDML(bool Data)
 	{
-		string result = "<type kind=\"bool\"/>";
-		return result;
+		return "<type kind=\"bool\"/>";
 	}
 
 	internal static string DDML(int Data)
 	{
-		string result = "<type kind=\"integer4\"/>";
-		return result;
+		return "<type kind=\"integer4\"/>";
 	}
 
 	internal static string DDML(float Data)
 	{
-		string result = "<type kind=\"single\"/>";
-		return result;
+		return "<type kind=\"single\"/>";
 	}
 
 	internal static string DDML(double Data)
 	{
-		string result = "<type kind=\"double\"/>";
-		return result;
+		return "<type kind=\"double\"/>";
 	}
 
 	internal static string DDML(string Data)
 	{
-		string result = "<type kind=\"string\"/>";
-		return result;
+		return "<type kind=\"string\"/>";
 	}
 
 	/// <summary>
@@ -135,24 +130,21 @@ internal static class Module1
 
 	internal static unsafe void unpackWithConverter(sbyte* messageData, ref string st)
 	{
-		StringBuilder stringBuilder = null;
 		// The native call writes into this buffer, and its capacity of 5000 is the buffer size it
 		// is given.
-		stringBuilder = new StringBuilder(5000);
+		StringBuilder stringBuilder = new StringBuilder(5000);
 		unpackWithConverter(messageData, stringBuilder);
 		st = stringBuilder.ToString();
 	}
 
 	internal static unsafe void unpackWithConverter(sbyte* messageData, ref string[] values)
 	{
-		StringBuilder stringBuilder = null;
-		StringCollection stringCollection = null;
-		stringBuilder = new StringBuilder(5000);
+		StringBuilder stringBuilder = new StringBuilder(5000);
 		unpackStringArrayWithConverter(messageData, stringBuilder);
 		// The native side returns the items as one comma-separated string. Splitting honours
 		// quotes so that a comma inside a quoted item does not split it; the quotes are then
 		// removed below.
-		stringCollection = CSGeneral.StringManip.SplitStringHonouringQuotes(stringBuilder.ToString(), ",");
+		StringCollection stringCollection = CSGeneral.StringManip.SplitStringHonouringQuotes(stringBuilder.ToString(), ",");
 		// Array.Resize also works when values is null. An empty result leaves a zero-length array.
 		Array.Resize<string>(ref values, stringCollection.Count);
 		for (int i = 0; i < stringCollection.Count; i++)
@@ -186,10 +178,9 @@ internal static class Module1
 
 	internal static string DDML(int[] values)
 	{
-		string text = null;
 		// The default value only picks the int overload. The scalar DDML methods ignore their
 		// argument.
-		text = DDML(default(int));
+		string text = DDML(default(int));
 		// Strips the closing "/>" of the scalar description and appends the array flag, so "<type
 		// kind=\"integer4\"/>" becomes "<type kind=\"integer4\" array=\"T\"/>". This relies on
 		// every scalar DDML string ending in "/>".
@@ -217,8 +208,7 @@ internal static class Module1
 
 	internal static string DDML(float[] values)
 	{
-		string text = null;
-		text = DDML(default(float));
+		string text = DDML(default(float));
 		return text.Substring(0, text.Length - 2) + " array=\"T\"/>";
 	}
 
@@ -243,8 +233,7 @@ internal static class Module1
 
 	internal static string DDML(double[] values)
 	{
-		string text = null;
-		text = DDML(default(double));
+		string text = DDML(default(double));
 		return text.Substring(0, text.Length - 2) + " array=\"T\"/>";
 	}
 
@@ -269,10 +258,9 @@ internal static class Module1
 
 	internal static string DDML(string[] values)
 	{
-		string text = null;
 		string value = null;
 		// The null value only selects the string overload; its contents are never read.
-		text = DDML(value);
+		string text = DDML(value);
 		return text.Substring(0, text.Length - 2) + " array=\"T\"/>";
 	}
 }
